@@ -492,6 +492,7 @@ public class CharacterPanel : MonoBehaviour
         PlayerPrefs.SetInt("meltavik_vip", 1);
         PlayerPrefs.Save();
         GameManager.Instance.UnLockCharacterById(_id);
+        UpdateCharacters();
         ChangeUIState();
     }
 
