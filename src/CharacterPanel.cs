@@ -400,9 +400,9 @@ public class CharacterPanel : MonoBehaviour
         if (!players[indexSelect].isLock)
         {
             playIcon.SetActive(true);
-            SDKManager.Instance.CanPlayVideoAd();
+            adsButton.SetActive(SDKManager.Instance.CanPlayVideoAd());
 
-            playButton.transform.localPosition = new Vector3(-100f, 72f, 0f);
+            playButton.transform.localPosition = new Vector3(adsButton.activeSelf ? -100f : 0f, 72f, 0f);
             adsButton.transform.localPosition = new Vector3(100f, 72f, 0f);
         }
         else
