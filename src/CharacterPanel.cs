@@ -57,8 +57,7 @@ public class CharacterPanel : MonoBehaviour
         }
         // Placeholder that takes the centered character's slot in charactersTran, so the centered
         // slot can be recognized by reference.
-        GameObject go = new GameObject("centerCharacterTranReplacement");
-        centerCharacterTranReplacement = go.transform;
+        centerCharacterTranReplacement = new GameObject("centerCharacterTranReplacement").transform;
         centerCharacterTranReplacement.parent = characterAnchor;
         centerCharacterTran = null;
 
