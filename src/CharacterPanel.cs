@@ -395,7 +395,7 @@ public class CharacterPanel : MonoBehaviour
         adsButton.SetActive(true);
         purchseButton.SetActive(false);
 
-        // Every control is hidden first, then only the ones for the current state are shown.
+        // Every control is reset first, then only the ones for the current state are shown.
         if (!players[indexSelect].isLock)
         {
             playIcon.SetActive(true);
